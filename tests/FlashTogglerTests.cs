@@ -102,9 +102,10 @@ public class FlashTogglerTests : IDisposable {
             this.path = path;
             String[] parts = path.Split('\\');
             for (int i = 1; i <= parts.Length && missing == null; i++) {
-                using (RegistryKey key = root.OpenSubKey(String.Join("\\", parts, 0, i))) {
+                String part = String.Join("\\", parts, 0, i);
+                using (RegistryKey key = root.OpenSubKey(part)) {
                     if (key == null)
-                        missing = String.Join("\\", parts, 0, i);
+                        missing = part;
                 }
             }
             if (missing == null) {
