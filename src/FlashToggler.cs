@@ -88,9 +88,7 @@ public class FlashToggler : Microsoft.JScript.GlobalScope {
     
     [JSFunctionAttribute(JSFunctionAttributeEnum.HasThisObject | JSFunctionAttributeEnum.HasEngine)]
     public static void Main(System.Object  @this, Microsoft.JScript.Vsa.VsaEngine engine) {
-        System.Object exception8;
         System.Object exception4;
-        System.Object exception1;
         System.Object exception;
         Microsoft.JScript.LateBinding tempLateBinding;
         Microsoft.JScript.LateBinding tempLateBinding0;
@@ -143,8 +141,7 @@ public class FlashToggler : Microsoft.JScript.GlobalScope {
                     tempLateBinding2.Call(new System.Object [] {1, tempPlus2.EvaluatePlus(tempPlus1.EvaluatePlus(strTogFlash, strFlashEnable), exception)}, false, false, engine);
                 }
             }
-            catch (System.Exception exception6) {
-                exception1 = Microsoft.JScript.Try.JScriptExceptionValue(exception6, engine);
+            catch (System.Exception) {
                 // The key's default value is written first so the key exists; then Flags = 1 as a
                 // DWORD and Version = "*" as a string.
                 try {
@@ -175,10 +172,8 @@ public class FlashToggler : Microsoft.JScript.GlobalScope {
                 }
             }
         }
-        catch (System.Exception exception2) {
-            // The error value is taken but left out of the message; only the fixed "not installed"
-            // text is logged.
-            exception8 = Microsoft.JScript.Try.JScriptExceptionValue(exception2, engine);
+        catch (System.Exception) {
+            // The error is left out of the message; only the fixed "not installed" text is logged.
             tempLateBinding7 = new Microsoft.JScript.LateBinding("LogEvent");
             tempLateBinding7.obj = Microsoft.JScript.Convert.ToObject(objShell, engine);
             tempPlus9 = new Microsoft.JScript.Plus();
