@@ -88,8 +88,8 @@ public class FlashToggler : Microsoft.JScript.GlobalScope {
     
     [JSFunctionAttribute(JSFunctionAttributeEnum.HasThisObject | JSFunctionAttributeEnum.HasEngine)]
     public static void Main(System.Object  @this, Microsoft.JScript.Vsa.VsaEngine engine) {
-        System.Object exception4;
-        System.Object exception;
+        System.Object disableError;
+        System.Object enableError;
         Microsoft.JScript.LateBinding tempLateBinding;
         Microsoft.JScript.LateBinding tempLateBinding0;
         Microsoft.JScript.Plus tempPlus;
@@ -130,15 +130,15 @@ public class FlashToggler : Microsoft.JScript.GlobalScope {
                     // Version together, which undoes the block.
                     tempLateBinding1.Call(new System.Object [] {tempPlus0.EvaluatePlus(strDisable, strFlashGUID)}, false, false, engine);
                 }
-                catch (System.Exception exception5) {
-                    exception = Microsoft.JScript.Try.JScriptExceptionValue(exception5, engine);
+                catch (System.Exception enableException) {
+                    enableError = Microsoft.JScript.Try.JScriptExceptionValue(enableException, engine);
                     tempLateBinding2 = new Microsoft.JScript.LateBinding("LogEvent");
                     tempLateBinding2.obj = Microsoft.JScript.Convert.ToObject(objShell, engine);
                     tempPlus1 = new Microsoft.JScript.Plus();
                     tempPlus2 = new Microsoft.JScript.Plus();
                     // Event type 1 is passed to LogEvent; the message joins the heading, the
                     // enable text and the caught error value.
-                    tempLateBinding2.Call(new System.Object [] {1, tempPlus2.EvaluatePlus(tempPlus1.EvaluatePlus(strTogFlash, strFlashEnable), exception)}, false, false, engine);
+                    tempLateBinding2.Call(new System.Object [] {1, tempPlus2.EvaluatePlus(tempPlus1.EvaluatePlus(strTogFlash, strFlashEnable), enableError)}, false, false, engine);
                 }
             }
             catch (System.Exception) {
@@ -160,15 +160,15 @@ public class FlashToggler : Microsoft.JScript.GlobalScope {
                     // only logged, not rolled back.
                     tempLateBinding5.Call(new System.Object [] {Microsoft.JScript.Convert.ToString(tempPlus5.EvaluatePlus(strDisable, strFlashGUID), true) + "Version", "*", "REG_SZ"}, false, false, engine);
                 }
-                catch (System.Exception exception7) {
-                    exception4 = Microsoft.JScript.Try.JScriptExceptionValue(exception7, engine);
+                catch (System.Exception disableException) {
+                    disableError = Microsoft.JScript.Try.JScriptExceptionValue(disableException, engine);
                     tempLateBinding6 = new Microsoft.JScript.LateBinding("LogEvent");
                     tempLateBinding6.obj = Microsoft.JScript.Convert.ToObject(objShell, engine);
                     tempPlus6 = new Microsoft.JScript.Plus();
                     tempPlus7 = new Microsoft.JScript.Plus();
                     // Same event type as the enable path, with the disable text in front of the
                     // error value.
-                    tempLateBinding6.Call(new System.Object [] {1, tempPlus7.EvaluatePlus(tempPlus6.EvaluatePlus(strTogFlash, strFlashDisable), exception4)}, false, false, engine);
+                    tempLateBinding6.Call(new System.Object [] {1, tempPlus7.EvaluatePlus(tempPlus6.EvaluatePlus(strTogFlash, strFlashDisable), disableError)}, false, false, engine);
                 }
             }
         }
