@@ -82,7 +82,7 @@ public class FlashToggler : Microsoft.JScript.GlobalScope {
         strFlashDisable = "An error occured while attempting to disable Adobe Flash. ";
         strFlashEnable = "An error occured while attempting to enable Adobe Flash. ";
         // Main reads the static strings above, so it must run only after they are all assigned.
-        Main(((Microsoft.JScript.IActivationObject)(engine.ScriptObjectStackTop())).GetDefaultThisObject(), engine);
+        Main(engine.ScriptObjectStackTop().GetDefaultThisObject(), engine);
         return null;
     }
     

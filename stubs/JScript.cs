@@ -23,11 +23,7 @@ namespace Microsoft.JScript {
         public JSFunctionAttribute (JSFunctionAttributeEnum attributeValue) {}
     }
 
-    public interface IActivationObject {
-        Object GetDefaultThisObject ();
-    }
-
-    public class GlobalScope : IActivationObject {
+    public class GlobalScope {
         public VsaEngine engine;
 
         // The parent scope is not kept: compiled code reaches its globals as static fields, so no
