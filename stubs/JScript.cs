@@ -42,17 +42,12 @@ namespace Microsoft.JScript {
         public JSLocalField (String name, RuntimeTypeHandle fieldType, int slotNumber) {}
     }
 
-    public class ScriptFunction {
-        internal readonly MethodInfo method;
-
-        internal ScriptFunction (MethodInfo method) {
-            this.method = method;
-        }
-    }
+    // MainFunction is kept by the script but never called: Run calls Main directly.
+    public class ScriptFunction {}
 
     public static class FunctionDeclaration {
         public static ScriptFunction JScriptFunctionDeclaration (RuntimeTypeHandle handle, String name, String methodName, String[] formalParameters, JSLocalField[] fields, bool mustSaveStackLocals, bool hasArgumentsObject, String text, Object declaringObject, VsaEngine engine) {
-            return new ScriptFunction(Type.GetTypeFromHandle(handle).GetMethod(methodName));
+            return new ScriptFunction();
         }
     }
 
